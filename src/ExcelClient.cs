@@ -47,7 +47,7 @@ namespace ExcelClient
             mySMSClient.OnMessageReceived += new DeliveryEventHandler(mySMSClient_OnMessageReceived);
         }
 
-        private void Connect()
+        internal void Connect()
         {
             // Setting Connected starts the attempt. Reading it back tells whether the attempt
             // succeeded.
@@ -59,7 +59,7 @@ namespace ExcelClient
             }
         }
 
-        private void Disconnect()
+        internal void Disconnect()
         {
             if (mySMSClient.Connected)
             {
@@ -212,15 +212,15 @@ namespace ExcelClient
                 excelWorkbook.Close(false, oMissing, oMissing); // close your workbook
                 // Each COM reference is released in turn, workbook before the collection and Quit
                 // before the application, so no reference keeps the hidden Excel process alive.
-                Marshal.ReleaseComObject(excelWorkbook);
+                if (Marshal.IsComObject(excelWorkbook)) Marshal.ReleaseComObject(excelWorkbook);
 
                 excelWorkbook = null;
 
-                Marshal.ReleaseComObject(excelWorkbooks);
+                if (Marshal.IsComObject(excelWorkbooks)) Marshal.ReleaseComObject(excelWorkbooks);
                 excelWorkbooks = null;
 
                 excelApp.Quit();
-                Marshal.ReleaseComObject(excelApp);
+                if (Marshal.IsComObject(excelApp)) Marshal.ReleaseComObject(excelApp);
                 excelApp = null;               
             }
             catch (Exception e)
@@ -262,10 +262,10 @@ namespace ExcelClient
 
                 while (row2Check < maxEmptyRows && String.IsNullOrEmpty(nextCellPhoneNumber))
                 {
-                    row2Check++;
                     nextCellPhoneNumber = (string)GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
+                    row2Check++;
                 }
-                return (String.IsNullOrEmpty(nextCellPhoneNumber))?-1:nextRow + row2Check;
+                return (String.IsNullOrEmpty(nextCellPhoneNumber))?-1:nextRow + row2Check - 1;
             }
             catch (Exception e)
             {
