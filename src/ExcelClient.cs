@@ -110,6 +110,7 @@ namespace ExcelClient
 			// obtained, so any later failure, including during cleanup, is reported as a close
 			// error.
 			bool fileOpened = false;
+            Excel.Application excelApp = null;
             try
             {
                 // Resetting here makes the result dialog count only the messages from this file.
@@ -122,8 +123,6 @@ namespace ExcelClient
                 string messageId = "";
 
                 //Open the excel file
-                Excel.Application excelApp;
-
                 Excel.Workbooks excelWorkbooks;
                 Excel.Workbook excelWorkbook;
 
@@ -206,22 +205,26 @@ namespace ExcelClient
                     resultForm.SetNegativResult();
                     resultForm.ShowDialog(mainForm);
                 }
+                finally
+                {
+                    //Close the excel application
 
-                //Close the excel application
+                    excelWorkbook.Close(false, oMissing, oMissing); // close your workbook
+                    // Each COM reference is released in turn, sheet and workbook before the collection
+                    // and Quit before the application, so no reference keeps the hidden Excel process alive.
+                    if (Marshal.IsComObject(excelWorksheet)) Marshal.ReleaseComObject(excelWorksheet);
+                    excelWorksheet = null;
+                    if (Marshal.IsComObject(excelWorkbook)) Marshal.ReleaseComObject(excelWorkbook);
 
-                excelWorkbook.Close(false, oMissing, oMissing); // close your workbook
-                // Each COM reference is released in turn, workbook before the collection and Quit
-                // before the application, so no reference keeps the hidden Excel process alive.
-                if (Marshal.IsComObject(excelWorkbook)) Marshal.ReleaseComObject(excelWorkbook);
+                    excelWorkbook = null;
 
-                excelWorkbook = null;
+                    if (Marshal.IsComObject(excelWorkbooks)) Marshal.ReleaseComObject(excelWorkbooks);
+                    excelWorkbooks = null;
 
-                if (Marshal.IsComObject(excelWorkbooks)) Marshal.ReleaseComObject(excelWorkbooks);
-                excelWorkbooks = null;
-
-                excelApp.Quit();
-                if (Marshal.IsComObject(excelApp)) Marshal.ReleaseComObject(excelApp);
-                excelApp = null;               
+                    excelApp.Quit();
+                    if (Marshal.IsComObject(excelApp)) Marshal.ReleaseComObject(excelApp);
+                    excelApp = null;               
+                }
             }
             catch (Exception e)
             {
@@ -229,6 +232,11 @@ namespace ExcelClient
                 {
                     LogEvent(String.Format("Error occured while trying to open excel file. Exception {0}, error message: {1}", e.ToString(), e.Message));
                     MessageBox.Show(String.Format("Error occured while trying to open excel file.\r\nPlease see the event log for detailed information."));
+                    if (excelApp != null)
+                    {
+                        excelApp.Quit();
+                        if (Marshal.IsComObject(excelApp)) Marshal.ReleaseComObject(excelApp);
+                    }
                 }
                 else
                 {

@@ -1,6 +1,6 @@
-// Plain stand-in for the SMS gateway, a server that drives GSM modems and SMS centres and cannot
-// run here. It listens on 127.0.0.1:9500, prints each message a client submits (SEND) and answers
-// ACCEPTED with its id; each console line "phone text" goes to every client as RECEIVED.
+// Plain stand-in for the SMS gateway, which cannot run here. It listens on 127.0.0.1:9500, prints
+// each message a client submits (SEND) and answers ACCEPTED with its id; each console line
+// "phone text" goes to every client as RECEIVED.
 using System;
 using System.Collections.Generic;
 using System.IO;
