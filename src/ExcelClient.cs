@@ -261,7 +261,7 @@ namespace ExcelClient
                 string nextCellPhoneNumber;
 
                 nextRow = nextRow + 1;
-                nextCellPhoneNumber = (string)GetCellValue(fieldToCheack + nextRow.ToString());
+                nextCellPhoneNumber = GetCellValue(fieldToCheack + nextRow.ToString());
 
                 if (!String.IsNullOrEmpty(nextCellPhoneNumber))
                 {
@@ -270,7 +270,7 @@ namespace ExcelClient
 
                 while (row2Check < maxEmptyRows && String.IsNullOrEmpty(nextCellPhoneNumber))
                 {
-                    nextCellPhoneNumber = (string)GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
+                    nextCellPhoneNumber = GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
                     row2Check++;
                 }
                 return (String.IsNullOrEmpty(nextCellPhoneNumber))?-1:nextRow + row2Check - 1;
