@@ -258,22 +258,22 @@ namespace ExcelClient
             {
                 int row2Check = 1;
                 string fieldToCheack = "A";
-                string nextCellPhoneNumber;
+                string nextSenderName;
 
                 nextRow = nextRow + 1;
-                nextCellPhoneNumber = GetCellValue(fieldToCheack + nextRow.ToString());
+                nextSenderName = GetCellValue(fieldToCheack + nextRow.ToString());
 
-                if (!String.IsNullOrEmpty(nextCellPhoneNumber))
+                if (!String.IsNullOrEmpty(nextSenderName))
                 {
                     return nextRow;
                 }
 
-                while (row2Check < maxEmptyRows && String.IsNullOrEmpty(nextCellPhoneNumber))
+                while (row2Check < maxEmptyRows && String.IsNullOrEmpty(nextSenderName))
                 {
-                    nextCellPhoneNumber = GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
+                    nextSenderName = GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
                     row2Check++;
                 }
-                return (String.IsNullOrEmpty(nextCellPhoneNumber))?-1:nextRow + row2Check - 1;
+                return (String.IsNullOrEmpty(nextSenderName))?-1:nextRow + row2Check - 1;
             }
             catch (Exception e)
             {
