@@ -257,11 +257,11 @@ namespace ExcelClient
             try
             {
                 int row2Check = 1;
-                string fieldToCheack = "A";
+                string fieldToCheck = "A";
                 string nextSenderName;
 
                 nextRow = nextRow + 1;
-                nextSenderName = GetCellValue(fieldToCheack + nextRow.ToString());
+                nextSenderName = GetCellValue(fieldToCheck + nextRow.ToString());
 
                 if (!String.IsNullOrEmpty(nextSenderName))
                 {
@@ -270,7 +270,7 @@ namespace ExcelClient
 
                 while (row2Check < maxEmptyRows && String.IsNullOrEmpty(nextSenderName))
                 {
-                    nextSenderName = GetCellValue(fieldToCheack + (row2Check + nextRow).ToString());
+                    nextSenderName = GetCellValue(fieldToCheck + (row2Check + nextRow).ToString());
                     row2Check++;
                 }
                 return (String.IsNullOrEmpty(nextSenderName))?-1:nextRow + row2Check - 1;
